@@ -64,6 +64,7 @@ public class GolemController : MonoBehaviour {
 		// frames or less remain.
 		attackCollider.SetActive ((attackTimer > 0) ? true : false);
 		if (attackTimer > 0 && attackTimer <= Time.deltaTime*2.5 && attackTimer > Time.deltaTime) {
+			attackTimer -= Time.deltaTime;
 			attackCollider.SetActive (true);
 		} else if (attackTimer > 0 && attackTimer <= Time.deltaTime) {
 			attackTimer = 0;

@@ -65,7 +65,7 @@ namespace UnityEngine {
 
 	public class Rigidbody : Component {
 		public Vector3 velocity;
-		public bool useGravity = true;
+		internal bool useGravity = true;
 		public bool detectCollisions = true;
 		public RigidbodyConstraints constraints;
 	}
@@ -75,7 +75,7 @@ namespace UnityEngine {
 	/// Rigidbody, then triggers and colliders that overlap are told so.
 	/// </summary>
 	public static class Physics {
-		public static Vector3 gravity = new Vector3 (0, -9.81f, 0);
+		private static Vector3 gravity = new Vector3 (0, -9.81f, 0);
 		private static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)> ();
 
 		internal static void Reset () {
