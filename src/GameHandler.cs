@@ -141,9 +141,9 @@ public class GameHandler : MonoBehaviour {
 		int winner = -1;
 		bool overRideForDraw = false;
 		for (i = 0; i < playersConnect.Length; i++) {
-			// A later player equal to the current best flags a draw; a strictly better player
-			// still in play clears it.
-			if (bestScore == playerDeaths [i])
+			// A later player still in play equal to the current best flags a draw; a strictly
+			// better player still in play clears it.
+			if (bestScore == playerDeaths [i] && !playersEnd [i])
 				overRideForDraw = true;
 			if (bestScore < playerDeaths [i] && !playersEnd [i]) {
 				bestScore = playerDeaths [i];
