@@ -14,6 +14,7 @@ public class GameHandler : MonoBehaviour {
 	public GameObject startCanvas;
 	public Text MatchTimer;
 	public float matchTimeLeft;
+	private bool winnerShown;
 	public GameObject tempCamera;
 	public bool online;
 	public GameObject singlePlayerViewCanvas;
@@ -106,12 +107,13 @@ public class GameHandler : MonoBehaviour {
 				OpenStartMenu ();
 			}
 		} else {
-			// Once the clock passes below zero, ShowWinner runs every frame from then on.
+			// Once the clock passes below zero, ShowWinner decides the match once, and the result stays.
 			if (matchTimeLeft >= 0) {
 				DisplayTime ();
 				matchTimeLeft -= Time.deltaTime;
 			} 
-			else {
+			else if (!winnerShown) {
+				winnerShown = true;
 				ShowWinner();
 			}
 		}
