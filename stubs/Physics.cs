@@ -32,9 +32,10 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>Within a millimetre, so that a point on the box's face, give or take rounding, is in it.</summary>
 		internal bool Contains (Vector3 point) {
 			for (int axis = 0; axis < 3; axis++)
-				if (point [axis] < min [axis] || point [axis] > max [axis])
+				if (point [axis] < min [axis] - 0.001f || point [axis] > max [axis] + 0.001f)
 					return false;
 			return true;
 		}
