@@ -7,12 +7,12 @@ namespace UnityStandardAssets.Characters.ThirdPerson {
 	/// Animator how it moves.
 	/// </summary>
 	public class ThirdPersonCharacter : MonoBehaviour {
-		public float moveSpeed = 6f;
-		public float slowedSpeed = 2.5f;
-		public float jumpPower = 6f;
 		public Animator anim;
 		public bool slowed;
 
+		private float moveSpeed = 6f;
+		private float slowedSpeed = 2.5f;
+		private float jumpPower = 6f;
 		private Rigidbody body;
 		private GroundTrigger ground;
 

@@ -34,6 +34,7 @@ public class OnlineTests : LevelTest {
 		Assert.Equal (-28.8f, Get ("NetPlayerRemote").transform.position.z, 3);
 		Do ("put NetPlayerLocal -30 0 -30", "press Fire10");
 		Assert.True (Shown ("NetPlayerLocal.attackCollider") && !Shown ("NetPlayerRemote.attackCollider"));
+		Assert.Equal ("standing_melee_attack_downward", Get<Animator> ("NetPlayerLocal").currentState);
 		Do ("run 0.5", "press Fire30", "run 0.5");
 		Assert.True (Shown ("NetPlayerLocal.attackCollider"));
 		Do ("run 0.2");

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.Characters.ThirdPerson;
@@ -188,5 +191,23 @@ public class StartTests : LevelTest {
 		Do ("run 0.0167");
 		Assert.Equal (CursorLockMode.Locked, Cursor.lockState);
 		Assert.False (Cursor.visible);
+	}
+
+	[Fact]
+	public void ShowPrintsTheObjectAndItsSimpleMembersALineEachAndAWrongLineIsOnlyReported () {
+		StringWriter output = new StringWriter (), log = new StringWriter ();
+		TextWriter error = Console.Error;
+		Console.SetError (log);
+		Do ("show Nobody", "put Player0 1 2", "press Jump0", "press StartButton", "press Fire10");
+		Console.SetError (error);
+		Assert.Contains ("no object Nobody", log.ToString ());
+		Commands.Run ("show Player0", output);
+		Commands.Run ("show GameHandler", output);
+		string[] lines = output.ToString ().Split ('\n', StringSplitOptions.RemoveEmptyEntries);
+		Assert.All (lines, line => Assert.Matches ("^(Player0|GameHandler) ", line));
+		Assert.Contains ("Player0 active True inHierarchy True position (", lines [0]);
+		Assert.Contains ("Player0 Animator.currentState standing_melee_attack_downward", lines);
+		Assert.Contains ("GameHandler AudioSource.clip swordSwing", lines);
+		Assert.Contains ("GameHandler AudioSource.isPlaying True", lines);
 	}
 }
