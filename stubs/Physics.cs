@@ -128,7 +128,7 @@ namespace UnityEngine {
 		internal static void Simulate (float deltaTime) {
 			List<Collider> colliders = Colliders ();
 			List<Collider> ground = colliders.Where (c => !c.isTrigger && c.attachedRigidbody == null).ToList ();
-			foreach (Collider collider in colliders.ToList ()) {
+			foreach (Collider collider in colliders) {
 				Rigidbody body = collider.GetComponent<Rigidbody> ();
 				if (body != null && !collider.isTrigger)
 					Move (body, collider, ground, deltaTime);
