@@ -75,8 +75,6 @@ public static class Commands {
 		output.WriteLine (target.name + " active " + target.activeSelf + " inHierarchy " + target.activeInHierarchy + " position " + target.transform.position);
 		foreach (Component component in target.GetComponents<Component> ()) {
 			foreach (MemberInfo member in component.GetType ().GetMembers (BindingFlags.Public | BindingFlags.Instance)) {
-				if (member.DeclaringType == typeof (Component))
-					continue;
 				if (member is FieldInfo field && Simple (field.FieldType))
 					output.WriteLine (target.name + " " + component.GetType ().Name + "." + member.Name + " " + Text (field.GetValue (component)));
 				if (member is PropertyInfo property && Simple (property.PropertyType) && property.GetIndexParameters ().Length == 0)
