@@ -6,9 +6,9 @@ public class GroundTrigger : MonoBehaviour {
 	public bool grounded;
 
 	/// <summary>
-	/// grounded drops one frame after the last OnTriggerStay contact.
+	/// grounded drops one physics step after the last OnTriggerStay contact.
 	/// </summary>
-	void Update() {
+	void FixedUpdate() {
 		if (!oldGrounded && grounded) {
 			grounded = false;
 		}

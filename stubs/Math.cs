@@ -132,5 +132,7 @@ namespace UnityEngine {
 
 	public static class Time {
 		public static float deltaTime { get; internal set; }
+		/// <summary>The physics step: each frame runs as many as the time gone by holds, maybe none.</summary>
+		public static float fixedDeltaTime { get { return 0.02f; } }
 	}
 }

@@ -70,6 +70,11 @@ public class StartTests : LevelTest {
 	public void JumpJumpsFromTheGroundOnceMoreInTheAirAndAgainAfterLanding () {
 		StartMatch (0, 1);
 		Rigidbody body = Get<Rigidbody> ("Player0");
+		// Frames of 1/60 s, physics steps of 0.02 s: a frame without a step is still on the ground.
+		for (int frame = 0; frame < 6; frame++) {
+			Level.Frame ();
+			Assert.True (Get<ThirdPersonCharacter> ("Player0").m_IsGrounded);
+		}
 		Do ("press Jump0", "run 0.2");
 		Assert.True (Get ("Player0").transform.position.y > 0.5f);
 		Do ("press Jump0");
