@@ -143,6 +143,9 @@ public class CameraController : MonoBehaviour {
         {
             cutin = 0.25f;
             cutoff = 0.95f;
+            // Back on foot the pivot comes in to the smaller range at once.
+            currentScale = cutoff;
+            transform.localScale = new Vector3 (currentScale, currentScale, currentScale);
         }
     }
 

@@ -36,7 +36,8 @@ public class GolemTests : LevelTest {
 	[Fact]
 	public void Fire4OrAGolemAtNoHealthSetsThePlayerDownAndTheGolemStandsStill () {
 		Ride ();
-		Do ("axis Vertical0 1", "run 0.2", "press Fire40", "run 0.5");
+		// Set down in the open, with no wall to push the camera in.
+		Do ("axis Vertical0 1", "run 0.2", "press Fire40", "put Player0 -40 2 -40", "run 0.5");
 		Assert.False (rider.golemInUse);
 		Assert.Null (Get ("Player0").transform.parent);
 		Assert.True (Get<MainPlayerController> ("Player0").enabled && Shown ("Golem.triggerZone"));
