@@ -52,8 +52,7 @@ public class CharacterHandler : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// slowed is only ever set to true here and cleared by Reset, so leaving a Slow zone does
-		// not restore speed.
+		// slowed is set while in a Slow zone and cleared on leaving it or by Reset.
 		GetComponent<UnityStandardAssets.Characters.ThirdPerson.ThirdPersonCharacter> ().slowed = slowed;
 		GetComponent<UnityStandardAssets.Characters.ThirdPerson.ThirdPersonCharacter>().anim.SetBool("Sitting", golemInUse);
 
@@ -163,6 +162,12 @@ public class CharacterHandler : MonoBehaviour {
 				this.GetComponent<UnityStandardAssets.Characters.ThirdPerson.ThirdPersonCharacter> ().anim.SetTrigger ("Hurt");
 				GameHandler.gameHandler.HandleClip (takeDamage);
 			}
+		}
+	}
+
+	void OnTriggerExit(Collider col) {
+		if (col.gameObject.tag == "Slow") {
+			slowed = false;
 		}
 	}
 

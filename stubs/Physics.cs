@@ -72,8 +72,8 @@ namespace UnityEngine {
 	}
 
 	/// <summary>
-	/// Each frame: bodies fall and move, solid bodies are pushed out of solid colliders that have no
-	/// Rigidbody, then triggers and colliders that overlap are told so.
+	/// Each step: bodies fall and move, solid bodies are pushed out of solid colliders that have no
+	/// Rigidbody, then triggers and colliders that overlap are told so, and triggers they left.
 	/// </summary>
 	public static class Physics {
 		private static Vector3 gravity = new Vector3 (0, -9.81f, 0);
@@ -156,6 +156,10 @@ namespace UnityEngine {
 					Engine.SendToAll (a.gameObject, message, new Collision { gameObject = b.gameObject });
 					Engine.SendToAll (b.gameObject, message, new Collision { gameObject = a.gameObject });
 				}
+			}
+			foreach ((Collider a, Collider b) in touching.Where (pair => !now.Contains (pair) && (pair.Item1.isTrigger || pair.Item2.isTrigger))) {
+				Engine.SendToAll (a.gameObject, "OnTriggerExit", b);
+				Engine.SendToAll (b.gameObject, "OnTriggerExit", a);
 			}
 			touching = now;
 		}

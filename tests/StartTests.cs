@@ -64,6 +64,8 @@ public class StartTests : LevelTest {
 		Assert.InRange (moved.z, -40.1f, -39.9f);
 		Do ("axis Vertical0 0", "put Player0 -20 0 -12", "run 0.1", "axis Vertical0 1", "run 0.5");
 		Assert.InRange (Get ("Player0").transform.position.x, -18.9f, -18.5f);
+		Do ("put Player0 -30 0 -12", "run 0.5");
+		Assert.InRange (Get ("Player0").transform.position.x, -27.3f, -26.9f);
 	}
 
 	[Fact]
