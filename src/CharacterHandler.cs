@@ -142,10 +142,9 @@ public class CharacterHandler : MonoBehaviour {
 	public void CollectRune(int num) {
 		runes += num;
 
-		// Runes are clamped to 0..6 while the HUD shows only MAX_RUNES (2) icons, so extra runes
-		// give no icon.
-		if (runes > 6) {
-			runes = 6;
+		// Runes are clamped to 0..MAX_RUNES (2), one HUD icon each.
+		if (runes > MAX_RUNES) {
+			runes = MAX_RUNES;
 		}
 		if (runes < 0) {
 			runes = 0;

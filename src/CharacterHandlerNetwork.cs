@@ -208,15 +208,14 @@ public class CharacterHandlerNetwork : NetworkBehaviour {
 	}
 
 	/// <summary>
-	/// Runs are clamped to 0..6 even though the UI shows MAX_RUNES (2) icons, so the stored count
-	/// can exceed the icons shown.
+	/// Runes are clamped to 0..MAX_RUNES (2), one UI icon each.
 	/// </summary>
 	public void CollectRune(int num)
 	{
 		runes += num;
-		if(runes > 6)
+		if(runes > MAX_RUNES)
 		{
-			runes = 6;
+			runes = MAX_RUNES;
 		}
 		if(runes < 0)
 		{

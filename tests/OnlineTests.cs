@@ -50,6 +50,9 @@ public class OnlineTests : LevelTest {
 		Do ("put NetPlayerLocal -10 0 10", "run 0.05");
 		Assert.Equal (1, local.runes);
 		Assert.True (Shown ("GameHandler.runeIcons[0]"));
+		Get ("Rune0").SetActive (true);
+		Do ("put NetPlayerLocal -13 0 10", "run 0.05", "put NetPlayerLocal -10 0 10", "run 0.05");
+		Assert.Equal (2, local.runes);
 		Do ("put NetPlayerLocal -30 0 -30", "put NetPlayerRemote -30 0 -31.2", "run 0.05");
 		Get ("NetPlayerRemote.attackCollider").SetActive (true);
 		Do ("run 0.05");

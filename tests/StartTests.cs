@@ -116,7 +116,7 @@ public class StartTests : LevelTest {
 		Assert.True (Shown ("Player0.runeIcons[0]") && !Shown ("Player0.runeIcons[1]") && !Shown ("Rune0"));
 		Get ("Rune0").SetActive (true);
 		Do ("put Player0 -13 0 10", "run 0.05", "put Player0 -10 0 10", "run 0.05");
-		Assert.Equal (3, player.runes);
+		Assert.Equal (2, player.runes);
 		Assert.True (Shown ("Player0.runeIcons[1]"));
 		player.ChangeHealth (-1);
 		Do ("run 1", "put Player0 -10 0 14", "run 0.05");
