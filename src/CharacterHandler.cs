@@ -299,7 +299,7 @@ public class CharacterHandler : MonoBehaviour {
 
 		//Stop Golem
 		golem.GetComponent<GolemController> ().PlayerLeave ();
-		golem.GetComponent<GolemController> ().enabled = true;
+		golem.GetComponent<GolemController> ().enabled = false;
 
 		//Move around character
 		transform.SetParent(null);

@@ -60,9 +60,9 @@ public class CharacterHandlerNetwork : NetworkBehaviour {
 		{
 			modelForMaterial.GetComponent<SkinnedMeshRenderer>().material = colorsSkins[1];
 
-			glowModel1.GetComponent<MeshRenderer>().material = glowColors[0];
-			glowModel2.GetComponent<MeshRenderer>().material = glowColors[0];
-			glowModel3.GetComponent<MeshRenderer>().material = glowColors[0];
+			glowModel1.GetComponent<MeshRenderer>().material = glowColors[1];
+			glowModel2.GetComponent<MeshRenderer>().material = glowColors[1];
+			glowModel3.GetComponent<MeshRenderer>().material = glowColors[1];
 		}
 
 		// Set Starts
@@ -409,7 +409,7 @@ public class CharacterHandlerNetwork : NetworkBehaviour {
 	{
 		// Disable Golem Code
 		golem.GetComponent<GolemController>().PlayerLeave();
-		golem.GetComponent<GolemController>().enabled = true;
+		golem.GetComponent<GolemController>().enabled = false;
 
 		// Set player Out of Joint
 		transform.SetParent(null);
