@@ -58,6 +58,11 @@ public class GolemController : MonoBehaviour {
 			if (gotHit) {
 				TakeDamage (1);
 			}
+		} else {
+			// Hits in the 0.7 s after a hit are ignored, not kept for when it ends.
+			for (int i = 0; i < hitableZones.Length; i ++) {
+				hitableZones [i].GetComponent<HurtZone> ().ClearHit ();
+			}
 		}
 
 		// The collider stays off for most of the 0.7 s windup and turns on only when about 2.5
@@ -93,6 +98,10 @@ public class GolemController : MonoBehaviour {
 		GetComponent<MainPlayerController> ().enabled = true;
 		GetComponent<ThirdPersonCharacter>().enabled = true;
 		triggerZone.SetActive (false);
+		// Hits taken while nobody rode the golem were ignored, so none count against the rider.
+		for (int i = 0; i < hitableZones.Length; i ++) {
+			hitableZones [i].GetComponent<HurtZone> ().ClearHit ();
+		}
 	}
 
 	public void PlayerLeave() {

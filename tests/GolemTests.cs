@@ -72,11 +72,17 @@ public class GolemTests : LevelTest {
 
 	[Fact]
 	public void ASwordInBothHurtZonesCostsTheRiddenGolemOneHealthAndThenNoneFor0_7s () {
-		Ride ();
+		// A swing at the golem while nobody rides it is not counted against its next rider.
+		StartMatch (0, 1);
+		Do ("put Player1 10 0 7.8", "press Fire11", "run 0.5", "put Player1 -30 0 -40");
+		Do ("put Player0 -10 0 10", "run 0.05", "put Player0 10 0 12.5", "run 0.05", "press Fire40", "run 0.1");
+		Assert.Equal (3, golem.health);
 		Do ("put Player1 10 0 7.8", "press Fire11", "run 0.05");
 		Assert.Equal (2, golem.health);
-		Assert.Equal ("golemTakeDamage", Get<GameHandler> ("GameHandler").noiseSources [1].clip.name);
-		Do ("run 0.5");
+		GameHandler handler = Get<GameHandler> ("GameHandler");
+		Assert.Equal ("golemTakeDamage", handler.noiseSources [handler.currentToPlayLocation - 1].clip.name);
+		// The rest of the same swing falls in the 0.7 s that follow, and is not kept for later.
+		Do ("run 1");
 		Assert.Equal (2, golem.health);
 	}
 }
