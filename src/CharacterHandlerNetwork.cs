@@ -131,6 +131,7 @@ public class CharacterHandlerNetwork : NetworkBehaviour {
 				GetComponent<UnityStandardAssets.Characters.ThirdPerson.ThirdPersonCharacterNetwork>().anim.SetBool("Attack", false);
 			}
 			attackCollider.SetActive(false);
+			attackTimer = 0;
 		}
 		else if(attackTimer > 0) 
 		{

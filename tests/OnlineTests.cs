@@ -39,6 +39,7 @@ public class OnlineTests : LevelTest {
 		Assert.True (Shown ("NetPlayerLocal.attackCollider"));
 		Do ("run 0.2");
 		Assert.False (Shown ("NetPlayerLocal.attackCollider"));
+		Assert.Equal (0, local.attackTimer);
 		Do ("press Jump0", "run 0.2", "press Jump0");
 		Assert.Equal (6, Get<Rigidbody> ("NetPlayerLocal").velocity.y);
 		Assert.Equal (0, Get<Rigidbody> ("NetPlayerRemote").velocity.y);
