@@ -60,9 +60,7 @@ public class GolemController : MonoBehaviour {
 			}
 		} else {
 			// Hits in the 0.7 s after a hit are ignored, not kept for when it ends.
-			for (int i = 0; i < hitableZones.Length; i ++) {
-				hitableZones [i].GetComponent<HurtZone> ().ClearHit ();
-			}
+			ClearHits ();
 		}
 
 		// The collider stays off for most of the 0.7 s windup and turns on only when about 2.5
@@ -99,6 +97,10 @@ public class GolemController : MonoBehaviour {
 		GetComponent<ThirdPersonCharacter>().enabled = true;
 		triggerZone.SetActive (false);
 		// Hits taken while nobody rode the golem were ignored, so none count against the rider.
+		ClearHits ();
+	}
+
+	private void ClearHits() {
 		for (int i = 0; i < hitableZones.Length; i ++) {
 			hitableZones [i].GetComponent<HurtZone> ().ClearHit ();
 		}
