@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's networking and scene management. There is no network: the host
+// Stand-in for the Unity engine's networking. There is no network: the host
 // spawns the players and says which one is local. Not Unity's code; written from the calls that the
 // game's scripts make.
 namespace UnityEngine.Networking {
@@ -15,12 +15,5 @@ namespace UnityEngine.Networking {
 	}
 
 	public class NetworkManagerHUD : MonoBehaviour {
-	}
-}
-
-namespace UnityEngine.SceneManagement {
-
-	/// <summary>Only the namespace is used.</summary>
-	public static class SceneManager {
 	}
 }
