@@ -255,7 +255,6 @@ public class CharacterHandler : MonoBehaviour {
 		GetComponent<UnityStandardAssets.Characters.ThirdPerson.MainPlayerController>().m_Cam.transform.parent.gameObject.GetComponent<CameraController>().FlipSize(true);
 
 		//Move Camera
-		GameObject newCam = GetComponent<UnityStandardAssets.Characters.ThirdPerson.MainPlayerController> ().m_Cam.gameObject;
 		// The camera rig now tracks the golem instead of the player.
 		cameraHolder.GetComponent<CameraController>().charPos = golem;
 
@@ -293,7 +292,6 @@ public class CharacterHandler : MonoBehaviour {
 		GetComponent<UnityStandardAssets.Characters.ThirdPerson.MainPlayerController>().m_Cam.transform.parent.gameObject.GetComponent<CameraController>().FlipSize(false);
 
 		//Move Camera
-		GameObject newCam = GetComponent<UnityStandardAssets.Characters.ThirdPerson.MainPlayerController> ().m_Cam.gameObject;
 		cameraHolder.GetComponent<CameraController>().charPos = gameObject;
 
 		//Stop Golem
