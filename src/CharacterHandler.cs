@@ -56,12 +56,12 @@ public class CharacterHandler : MonoBehaviour {
 		GetComponent<UnityStandardAssets.Characters.ThirdPerson.ThirdPersonCharacter>().anim.SetBool("Sitting", golemInUse);
 
 		if (golemInUse) {
-			int newGolem = golem.GetComponent<GolemController> ().GetHealth ();
-			if (newGolem != gHealth) {
-				gHealth = newGolem;
+			int golemHealth = golem.GetComponent<GolemController> ().GetHealth ();
+			if (golemHealth != gHealth) {
+				gHealth = golemHealth;
 				UpdateHealthGolem (gHealth, MAX_GHEALTH);
 				// A golem at 0 health ejects its rider in the same frame its health is read.
-				if (newGolem == 0) {
+				if (golemHealth == 0) {
 					LeaveGolem ();
 				}
 			}

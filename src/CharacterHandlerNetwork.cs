@@ -98,14 +98,14 @@ public class CharacterHandlerNetwork : NetworkBehaviour {
 		
 		if(golemInUse)
 		{
-			int tHealth = golem.GetComponent<GolemController>().GetHealth();
+			int golemHealth = golem.GetComponent<GolemController>().GetHealth();
 			// UI and exit only react when the golem's health changes, so a golem already at 0 on
 			// join is not left until it changes again.
-			if(tHealth != gHealth)
+			if(golemHealth != gHealth)
 			{
-				gHealth = tHealth;
+				gHealth = golemHealth;
 				UpdateHealthGolem(gHealth, MAX_GHEALTH);
-				if(tHealth == 0)
+				if(golemHealth == 0)
 				{
 					LeaveGolem();
 				}
