@@ -65,7 +65,7 @@ public class GolemController : MonoBehaviour {
 
 		// The collider stays off for most of the 0.7 s windup and turns on only when about 2.5
 		// frames or less remain.
-		attackCollider.SetActive ((attackTimer > 0) ? true : false);
+		attackCollider.SetActive (attackTimer > 0);
 		if (attackTimer > 0 && attackTimer <= Time.deltaTime*2.5 && attackTimer > Time.deltaTime) {
 			attackTimer -= Time.deltaTime;
 			attackCollider.SetActive (true);
