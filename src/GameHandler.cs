@@ -45,7 +45,7 @@ public class GameHandler : MonoBehaviour {
 		gameHandler = this;
 		musicPlayer = GetComponent<AudioSource>();
 		noiseSources = new AudioSource[10];
-		for (int i = 0; i < 10; i++) {
+		for (int i = 0; i < noiseSources.Length; i++) {
 			noiseSources[i] = gameObject.AddComponent<AudioSource>();
 			noiseSources[i].volume = 0.3f;
 		}
