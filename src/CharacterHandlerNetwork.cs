@@ -123,8 +123,7 @@ public class CharacterHandlerNetwork : NetworkBehaviour {
 		{
 			if(golemInUse && golem.GetComponent<UnityStandardAssets.Characters.ThirdPerson.ThirdPersonCharacter>().anim != null)
 			{
-				if(golem.GetComponent<UnityStandardAssets.Characters.ThirdPerson.ThirdPersonCharacter>().anim != null)
-					golem.GetComponent<UnityStandardAssets.Characters.ThirdPerson.ThirdPersonCharacter>().anim.SetBool("Attack", false);
+				golem.GetComponent<UnityStandardAssets.Characters.ThirdPerson.ThirdPersonCharacter>().anim.SetBool("Attack", false);
 			}
 			else
 			{
